@@ -7,7 +7,6 @@ using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Controls;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Phone.Shell;
-using Microsoft.Phone.Controls.Primitives;
 
 namespace MultiPhotoChooser
 {
