@@ -256,6 +256,7 @@ namespace MultiPhotoChooser
         private void LoadAlbumByName(string albumName)
         {
             lls_camera_roll.ItemsSource = null;
+            AlbumNameHeader.Text = albumName;
             progressString.Visibility = Visibility.Visible;
             pivot.SelectedIndex = 1;
             new Thread(() =>
@@ -418,7 +419,7 @@ namespace MultiPhotoChooser
                                 }
                                 _currentIndex = _currentIndex - _loadThreadhold;
                             }
-                            else if (_nextIndex < 0 && _nextIndex != -_loadThreadhold)
+                            else if (_nextIndex != -_loadThreadhold)
                             {
                                 for (int i = _currentIndex; i > -1; i--)
                                 {

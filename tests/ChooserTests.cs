@@ -45,6 +45,20 @@ public class ChooserTests
         Assert.True(Deployment.Current.Dispatcher.Run(() => Find<LongListSelector>("lls_albums").ItemsSource != null, wait));
     }
 
+    // A tap on the album's entry; returns the photos grid once the album has loaded.
+    LongListMultiSelector OpenAlbum(string name)
+    {
+        var albums = Find<LongListSelector>("lls_albums");
+        albums.SelectedItem = albums.ItemsSource.Cast<PictureItem>().Single(a => a.OriginalFileName == name);
+        Assert.Equal(Visibility.Visible, Find<TextBlock>("progressString").Visibility);
+        Assert.True(Deployment.Current.Dispatcher.Run(() => Find<TextBlock>("progressString").Visibility == Visibility.Collapsed, wait));
+        return Find<LongListMultiSelector>("lls_camera_roll");
+    }
+
+    static string[] Names(System.Collections.IList items) => items.Cast<PictureItem>().Select(p => p.OriginalFileName).ToArray();
+
+    static string[] Newest(int count, int from) => Enumerable.Range(0, count).Select(i => $"{from - i:D3}.png").ToArray();
+
     [Fact]
     public void ShowListsTheNonEmptyAlbums()
     {
@@ -60,5 +74,34 @@ public class ChooserTests
         Assert.Equal(0, albums[0].ThumbUrl.DecodePixelWidth);
         Assert.True(task.IsOpen);
         Assert.Contains(VisualTreeHelper.GetOpenPopups(), p => p.Child == page && p.IsOpen);
+    }
+
+    [Fact]
+    public void OpeningAnAlbumShowsItsNewestPageAndName()
+    {
+        Album("Holiday", 25);
+        Show();
+        var grid = OpenAlbum("Holiday");
+        Assert.Equal(1, Find<Pivot>("pivot").SelectedIndex);
+        Assert.Equal("Holiday", Find<TextBlock>("AlbumNameHeader").Text);
+        Assert.Equal(Newest(19, 24), Names(grid.ItemsSource));
+    }
+
+    [Theory]
+    [InlineData(20)]
+    [InlineData(60)]
+    [InlineData(90)]
+    public void ScrollingToTheLastPictureLoadsEveryOlderOneOnce(int count)
+    {
+        Album("Roll", count);
+        Show();
+        var grid = OpenAlbum("Roll");
+        Assert.Equal(count > 20 ? 19 : count, grid.ItemsSource.Count);
+        for (int loaded = 0; loaded != grid.ItemsSource.Count;)
+        {
+            loaded = grid.ItemsSource.Count;
+            grid.ScrollTo(grid.ItemsSource[loaded - 1]);
+        }
+        Assert.Equal(Newest(count, count - 1), Names(grid.ItemsSource));
     }
 }
