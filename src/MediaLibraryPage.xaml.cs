@@ -153,7 +153,10 @@ namespace MultiPhotoChooser
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            
+            if (sender == btnCameraRoll)
+                pivot.SelectedIndex = 0;
+            else if (sender == btnSavedPicture)
+                pivot.SelectedIndex = 2;
         }
         #region helper methods!
         private void ResetUI()

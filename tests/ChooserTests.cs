@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Phone.Controls;
+using Microsoft.Phone.Tasks;
 using MultiPhotoChooser;
 using Xunit;
 
@@ -55,6 +57,14 @@ public class ChooserTests
         return Find<LongListMultiSelector>("lls_camera_roll");
     }
 
+    // Standard output, where the page's messages show here.
+    static StringWriter Messages()
+    {
+        var messages = new StringWriter();
+        Console.SetOut(messages);
+        return messages;
+    }
+
     static string[] Names(System.Collections.IList items) => items.Cast<PictureItem>().Select(p => p.OriginalFileName).ToArray();
 
     static string[] Newest(int count, int from) => Enumerable.Range(0, count).Select(i => $"{from - i:D3}.png").ToArray();
@@ -103,5 +113,111 @@ public class ChooserTests
             grid.ScrollTo(grid.ItemsSource[loaded - 1]);
         }
         Assert.Equal(Newest(count, count - 1), Names(grid.ItemsSource));
+    }
+
+    [Fact]
+    public void PicksFollowTheCountUpToTheLimit()
+    {
+        Album("Roll", 5);
+        Show(limit: 2);
+        var grid = OpenAlbum("Roll");
+        var messages = Messages();
+        grid.SelectedItems.Add(grid.ItemsSource[0]);
+        grid.SelectedItems.Add(grid.ItemsSource[1]);
+        grid.SelectedItems.Remove(grid.ItemsSource[0]);
+        Assert.Equal("1", Find<TextBlock>("tb_count").Text);
+        grid.SelectedItems.Add(grid.ItemsSource[2]);
+        grid.SelectedItems.Add(grid.ItemsSource[3]);
+        Assert.Equal("You have reached selection limit: 2", messages.ToString().Trim());
+        Assert.Equal(new[] { "003.png", "002.png" }, Names(grid.SelectedItems));
+        Assert.Equal("2", Find<TextBlock>("tb_count").Text);
+    }
+
+    [Fact]
+    public void ReopeningAnAlbumMarksItsPicksAndOtherAlbumsKeepThem()
+    {
+        Album("First", 3);
+        Album("Second", 3);
+        Show();
+        var grid = OpenAlbum("First");
+        grid.SelectedItems.Add(grid.ItemsSource[0]);
+        grid.SelectedItems.Add(grid.ItemsSource[2]);
+        task.Close();
+        grid = OpenAlbum("Second");
+        grid.SelectedItems.Add(grid.ItemsSource[1]);
+        task.Close();
+        grid = OpenAlbum("First");
+        Assert.Equal(new[] { "002.png", "000.png" }, Names(grid.SelectedItems));
+        Assert.Equal("3", Find<TextBlock>("tb_count").Text);
+    }
+
+    [Fact]
+    public void TopButtonsSwitchThePivotAndSelectedListsThePicks()
+    {
+        Album("Roll", 3);
+        Show();
+        var grid = OpenAlbum("Roll");
+        grid.SelectedItems.Add(grid.ItemsSource[1]);
+        Find<Button>("btnSavedPicture").OnClick();
+        Assert.Equal(2, Find<Pivot>("pivot").SelectedIndex);
+        Assert.Equal(new[] { "001.png" }, Names(Find<LongListSelector>("lls_saved_picture").ItemsSource));
+        Find<Button>("btnCameraRoll").OnClick();
+        Assert.Equal(0, Find<Pivot>("pivot").SelectedIndex);
+    }
+
+    [Fact]
+    public void SubmitHandsThePicksToEachHandlerOnceThenStepsBack()
+    {
+        Album("Roll", 3);
+        Show();
+        var grid = OpenAlbum("Roll");
+        var results = new List<MultiPhotoResult>();
+        MultiPhotoChooserTask.OnCompleteEventHandler handler = (sender, result) => results.Add(result);
+        task.OnComplete += handler;
+        task.OnComplete += handler;
+        var messages = Messages();
+        Find<Button>("btnSubmit").OnClick();
+        Assert.Equal("Please select a photo to submit!", messages.ToString().Trim());
+        Assert.Empty(results);
+        grid.SelectedItems.Add(grid.ItemsSource[2]);
+        grid.SelectedItems.Add(grid.ItemsSource[0]);
+        Find<Button>("btnSubmit").OnClick();
+        MultiPhotoResult chosen = Assert.Single(results);
+        Assert.Equal(TaskResult.OK, chosen.TaskResult);
+        Assert.Equal(new[] { "000.png", "002.png" }, Names(chosen.ChosenPhotoList));
+        Assert.Equal(0, Find<Pivot>("pivot").SelectedIndex);
+    }
+
+    [Fact]
+    public void CloseStepsBackThenClosesAndShowOpensAFreshPage()
+    {
+        Album("Roll", 1);
+        Show();
+        OpenAlbum("Roll");
+        Find<Button>("btnSavedPicture").OnClick();
+        task.Close();
+        Assert.Equal(1, Find<Pivot>("pivot").SelectedIndex);
+        task.Close();
+        Assert.Equal(0, Find<Pivot>("pivot").SelectedIndex);
+        task.Close();
+        Assert.False(task.IsOpen);
+        Assert.DoesNotContain(VisualTreeHelper.GetOpenPopups(), p => p.Child == page);
+        task.Show();
+        Assert.NotSame(page, VisualTreeHelper.GetOpenPopups().Last().Child);
+    }
+
+    [Fact]
+    public void DisposingTheChosenPicturesClosesTheirStreams()
+    {
+        Album("Roll", 2);
+        Show();
+        var grid = OpenAlbum("Roll");
+        grid.SelectedItems.Add(grid.ItemsSource[0]);
+        grid.SelectedItems.Add(grid.ItemsSource[1]);
+        List<PictureItem> chosen = null;
+        task.OnComplete += (sender, result) => chosen = result.ChosenPhotoList;
+        Find<Button>("btnSubmit").OnClick();
+        new PictureItemList { Items = chosen }.Dispose();
+        Assert.All(chosen, p => Assert.False(p.ImageStream.CanRead || p.ThumbStream.CanRead));
     }
 }
