@@ -160,8 +160,7 @@ namespace Microsoft.Phone.Tasks
     public enum TaskResult
     {
         None,
-        OK,
-        Cancel
+        OK
     }
 
     public class TaskEventArgs : EventArgs

@@ -15,9 +15,11 @@ using Xunit;
 
 public class ChooserTests
 {
-    static readonly Application app = new Application();
     static readonly TimeSpan wait = TimeSpan.FromSeconds(10);
     static DateTime taken = new DateTime(2020, 1, 1);
+
+    // The phone app that the chooser runs in.
+    static ChooserTests() => new Application();
 
     readonly string pictures = Directory.CreateTempSubdirectory().FullName;
     MultiPhotoChooserTask task;
