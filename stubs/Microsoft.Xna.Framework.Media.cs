@@ -35,19 +35,20 @@ namespace Microsoft.Xna.Framework.Media
     {
         static readonly string[] imageTypes = { ".jpg", ".jpeg", ".png", ".bmp", ".gif" };
         readonly DirectoryInfo folder;
+        PictureCollection pictures;
 
         internal PictureAlbum(DirectoryInfo folder)
         {
             this.folder = folder;
-            Pictures = new PictureCollection(folder.GetFiles()
-                .Where(f => imageTypes.Contains(f.Extension.ToLowerInvariant()))
-                .OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name, StringComparer.Ordinal)
-                .Select(f => new Picture(f)).ToList());
         }
 
         public string Name => folder.Name;
 
-        public PictureCollection Pictures { get; }
+        // Listed once, when first asked for: finding an album by name lists no pictures.
+        public PictureCollection Pictures => pictures ??= new PictureCollection(folder.GetFiles()
+            .Where(f => imageTypes.Contains(f.Extension.ToLowerInvariant()))
+            .OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name, StringComparer.Ordinal)
+            .Select(f => new Picture(f)).ToList());
 
         public PictureAlbumCollection Albums => new PictureAlbumCollection(folder.GetDirectories()
             .OrderBy(d => d.Name, StringComparer.Ordinal).Select(d => new PictureAlbum(d)).ToList());
