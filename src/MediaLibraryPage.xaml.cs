@@ -101,12 +101,12 @@ namespace MultiPhotoChooser
         }
 
         /// <summary>
-        /// Pictures are matched by Date alone, so two pictures with the same timestamp count as
-        /// one.
+        /// Pictures are matched by Date and name, so two pictures with the same timestamp count as
+        /// two.
         /// </summary>
         private void AddPicSampleItem(object sender, PictureItem p)
         {
-            if (selectedPics.Items.Exists(x => x.Date.Equals(p.Date)))
+            if (selectedPics.Items.Exists(x => x.Date.Equals(p.Date) && x.OriginalFileName == p.OriginalFileName))
                 return;
             // A limit of 0 means no limit.
             if (selectedPics.Items.Count < _SelectionLimit || _SelectionLimit == 0)
@@ -128,7 +128,7 @@ namespace MultiPhotoChooser
 
         private void RemovePicSampleItem(PictureItem p)
         {
-            PictureItem selectedPic = selectedPics.Items.Find(x => x.Date.Equals(p.Date));
+            PictureItem selectedPic = selectedPics.Items.Find(x => x.Date.Equals(p.Date) && x.OriginalFileName == p.OriginalFileName);
             selectedPics.Items.Remove(selectedPic);
             SetSelectionCount();
         }
@@ -172,8 +172,8 @@ namespace MultiPhotoChooser
         private void Initialize_UI()
         {
             cameraRoll = null;
-            // Each Loaded event runs this again; the lists are kept, but the album list gains its
-            // items once more.
+            // Each Loaded event runs this again; the lists are kept, and the album list is
+            // emptied before it is filled once more.
             new Thread(() =>
             {
                 if(cameraRollImages == null)
@@ -186,6 +186,7 @@ namespace MultiPhotoChooser
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
                     lls_saved_picture.ItemsSource = selectedPics.Items;
+                    albumImages.Items.Clear();
                 });
                 MediaLibrary lib = null;
                 foreach (MediaSource s in MediaSource.GetAvailableMediaSources())
@@ -203,7 +204,8 @@ namespace MultiPhotoChooser
         }
         /// <summary>
         /// Adds one entry per non-empty album, using its last picture as a thumbnail decoded to 250
-        /// px on the shorter side.
+        /// px on the shorter side; the small thumbnail tells which side that is before the picture
+        /// itself is decoded.
         /// </summary>
         private void MakePhotoAlbum(PictureAlbumCollection allAlbums)
         {
@@ -217,11 +219,12 @@ namespace MultiPhotoChooser
                         Picture pic = picas.Pictures[picas.Pictures.Count - 1];
                         BitmapImage bmp = new BitmapImage();
                         bmp = new BitmapImage();
-                        bmp.SetSource(pic.GetImage());
+                        using (var thumbnail = pic.GetThumbnail()) bmp.SetSource(thumbnail);
                         if (bmp.PixelHeight > bmp.PixelWidth)
                             bmp.DecodePixelWidth = 250;
                         else
                             bmp.DecodePixelHeight = 250;
+                        using (var image = pic.GetImage()) bmp.SetSource(image);
                         albumImages.Items.Add(new PictureItem()
                         {
                             ThumbUrl = bmp,
@@ -338,8 +341,8 @@ namespace MultiPhotoChooser
         }
 
         /// <summary>
-        /// Re-marks in the grid the loaded pictures whose Date matches a selected picture, since a
-        /// reloaded album holds new PictureItem objects.
+        /// Re-marks in the grid the loaded pictures whose Date and name match a selected picture,
+        /// since a reloaded album holds new PictureItem objects.
         /// </summary>
         private void SetSelectedPhoto()
         {
@@ -348,7 +351,7 @@ namespace MultiPhotoChooser
             {
                 foreach (PictureItem sp in selectedPics.Items)
                 {
-                    if (p.Date == sp.Date)
+                    if (p.Date == sp.Date && p.OriginalFileName == sp.OriginalFileName)
                     {
                         temp.Add(p);
                     }

@@ -79,8 +79,9 @@ namespace MultiPhotoChooser
             Grid LayoutRoot = (Grid)mediaContentPage.FindName("LayoutRoot");
             mediaContentPage.SelectionLimit = SelectionLimit;
             popup.Child = mediaContentPage;
-            // Close unhooks this handler before the page is dropped; a reused page would otherwise
-            // gain one more subscription per Show.
+            // Unhooked first, so a page that a second Show reuses keeps one subscription; Close
+            // unhooks it before the page is dropped.
+            mediaContentPage.SelectComplete -= content_SelectComplete;
             mediaContentPage.SelectComplete += new MediaLibraryPage.OnCompleteEventHandler(content_SelectComplete);
             // Centres the 480x800 root grid in the host; on an 800-high host the vertical offset
             // is 0.

@@ -1,5 +1,5 @@
 // Stands in for the phone: Silverlight's brushes, popups list and bitmaps (System.Windows.Media).
-// A bitmap here reads only the picture's pixel size; nothing is drawn.
+// A bitmap here reads only the picture's pixel size, at the decode size set; nothing is drawn.
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Controls.Primitives;
@@ -39,8 +39,11 @@ namespace System.Windows.Media.Imaging
         public void SetSource(Stream streamSource)
         {
             ImageInfo info = ImageInfo.FromStream(streamSource).Value;
-            PixelWidth = info.Width;
-            PixelHeight = info.Height;
+            // Decoded to DecodePixelWidth or DecodePixelHeight where one is set, keeping the aspect ratio.
+            double scale = DecodePixelWidth > 0 ? (double)DecodePixelWidth / info.Width
+                : DecodePixelHeight > 0 ? (double)DecodePixelHeight / info.Height : 1;
+            PixelWidth = (int)Math.Round(info.Width * scale);
+            PixelHeight = (int)Math.Round(info.Height * scale);
         }
     }
 }

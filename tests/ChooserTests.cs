@@ -78,12 +78,19 @@ public class ChooserTests
         Album("Landscape", 3, "Screenshots/2024-05-03.png");
         Directory.CreateDirectory(Path.Combine(pictures, "Empty"));
         Show();
+        // The page loads again when its popup opens again, as after navigating back to it.
+        var popup = VisualTreeHelper.GetOpenPopups().Last();
+        popup.IsOpen = false;
+        Find<LongListSelector>("lls_albums").ItemsSource = null;
+        popup.IsOpen = true;
+        Assert.True(Deployment.Current.Dispatcher.Run(() => Find<LongListSelector>("lls_albums").ItemsSource != null, wait));
         var albums = Find<LongListSelector>("lls_albums").ItemsSource.Cast<PictureItem>().ToList();
         Assert.Equal(new[] { "Landscape", "Portrait" }, albums.Select(a => a.OriginalFileName));
         Assert.Equal(250, albums[1].ThumbUrl.DecodePixelWidth);
         Assert.Equal(0, albums[1].ThumbUrl.DecodePixelHeight);
         Assert.Equal(250, albums[0].ThumbUrl.DecodePixelHeight);
         Assert.Equal(0, albums[0].ThumbUrl.DecodePixelWidth);
+        Assert.Equal(new[] { 333, 250, 250, 333 }, new[] { albums[0].ThumbUrl.PixelWidth, albums[0].ThumbUrl.PixelHeight, albums[1].ThumbUrl.PixelWidth, albums[1].ThumbUrl.PixelHeight });
         Assert.True(task.IsOpen);
         Assert.Contains(VisualTreeHelper.GetOpenPopups(), p => p.Child == page && p.IsOpen);
     }
@@ -173,6 +180,7 @@ public class ChooserTests
         Album("Roll", 3);
         Show();
         var grid = OpenAlbum("Roll");
+        task.Show();
         var results = new List<MultiPhotoResult>();
         MultiPhotoChooserTask.OnCompleteEventHandler handler = (sender, result) => results.Add(result);
         task.OnComplete += handler;
