@@ -218,7 +218,6 @@ namespace MultiPhotoChooser
                     {
                         Picture pic = picas.Pictures[picas.Pictures.Count - 1];
                         BitmapImage bmp = new BitmapImage();
-                        bmp = new BitmapImage();
                         using (var thumbnail = pic.GetThumbnail()) bmp.SetSource(thumbnail);
                         if (bmp.PixelHeight > bmp.PixelWidth)
                             bmp.DecodePixelWidth = 250;
@@ -318,7 +317,6 @@ namespace MultiPhotoChooser
                 {
                     Picture pic = cameraRoll.Pictures[i];
                     BitmapImage bmp = new BitmapImage();
-                    bmp = new BitmapImage();
                     bmp.CreateOptions = BitmapCreateOptions.BackgroundCreation;
                     bmp.SetSource(pic.GetThumbnail());
                     cameraRollImages.Items.Add(new PictureItem()
@@ -411,7 +409,6 @@ namespace MultiPhotoChooser
                                 {
                                     Picture pic = cameraRoll.Pictures[i];
                                     BitmapImage bmp = new BitmapImage();
-                                    bmp = new BitmapImage();
                                     bmp.CreateOptions = BitmapCreateOptions.BackgroundCreation;
                                     bmp.SetSource(pic.GetThumbnail());
                                     cameraRollImages.Items.Add(new PictureItem()
@@ -431,7 +428,6 @@ namespace MultiPhotoChooser
                                 {
                                     Picture pic = cameraRoll.Pictures[i];
                                     BitmapImage bmp = new BitmapImage();
-                                    bmp = new BitmapImage();
                                     bmp.CreateOptions = BitmapCreateOptions.BackgroundCreation;
                                     bmp.SetSource(pic.GetThumbnail());
                                     cameraRollImages.Items.Add(new PictureItem()
