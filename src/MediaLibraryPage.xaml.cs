@@ -35,7 +35,7 @@ namespace MultiPhotoChooser
         System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer() { Interval = new TimeSpan(2000) };
 
         public bool IsLoading = false;
-        private Object o = new Object();
+        private Object loadLock = new Object();
 
         private int _SelectionLimit = 0;
         public int SelectionLimit
@@ -47,7 +47,7 @@ namespace MultiPhotoChooser
         /// <summary>
         /// Pictures are read in pages of this size, newest first, from the end of the album.
         /// </summary>
-        int _loadThreadhold = 20;
+        int _loadThreshold = 20;
 
         // Generate event
         public event OnCompleteEventHandler SelectComplete;
@@ -212,11 +212,11 @@ namespace MultiPhotoChooser
             
             this.Dispatcher.BeginInvoke(delegate() 
             {
-                foreach (PictureAlbum picas in allAlbums)
+                foreach (PictureAlbum album in allAlbums)
                 {
-                    if (picas.Pictures.Count > 0)
+                    if (album.Pictures.Count > 0)
                     {
-                        Picture pic = picas.Pictures[picas.Pictures.Count - 1];
+                        Picture pic = album.Pictures[album.Pictures.Count - 1];
                         BitmapImage bmp = new BitmapImage();
                         using (var thumbnail = pic.GetThumbnail()) bmp.SetSource(thumbnail);
                         if (bmp.PixelHeight > bmp.PixelWidth)
@@ -227,7 +227,7 @@ namespace MultiPhotoChooser
                         albumImages.Items.Add(new PictureItem()
                         {
                             ThumbUrl = bmp,
-                            OriginalFileName = picas.Name
+                            OriginalFileName = album.Name
                         });
                     }
                 }
@@ -246,8 +246,8 @@ namespace MultiPhotoChooser
         {
             if (e.AddedItems.Count > 0 && e.AddedItems[0]!=null)
             {
-                PictureItem temArtist = e.AddedItems[0] as PictureItem;
-                string name = temArtist.OriginalFileName;
+                PictureItem album = e.AddedItems[0] as PictureItem;
+                string name = album.OriginalFileName;
                 LoadAlbumByName(name);
             }
             // Clearing the selection lets the same album be tapped again to reload it.
@@ -302,9 +302,9 @@ namespace MultiPhotoChooser
             int _endIndex = 0;
             // With 50 pictures, i runs from 49 down to 31, loading 19, and _currentIndex becomes
             // 30.
-            if (_currentIndex > _loadThreadhold)
+            if (_currentIndex > _loadThreshold)
             {
-                _endIndex = _currentIndex - _loadThreadhold;
+                _endIndex = _currentIndex - _loadThreshold;
             }
             else
             {
@@ -328,7 +328,7 @@ namespace MultiPhotoChooser
                         Date = pic.Date
                     });
                 }
-                _currentIndex = _currentIndex - _loadThreadhold;
+                _currentIndex = _currentIndex - _loadThreshold;
                 progressString.Visibility = Visibility.Collapsed;
 
                 lls_camera_roll.ItemsSource = cameraRollImages.Items;
@@ -381,7 +381,7 @@ namespace MultiPhotoChooser
         {
             // Realization arrives on the UI thread, so the lock and IsLoading only guard against
             // re-entry there.
-            lock (o)
+            lock (loadLock)
             {
                 if (!IsLoading)
                 {
@@ -399,13 +399,13 @@ namespace MultiPhotoChooser
 
                             // With _currentIndex 30, _nextIndex is 10, which takes the second
                             // branch and loads indices 30 down to 0.
-                            int _nextIndex = _currentIndex - _loadThreadhold;
+                            int _nextIndex = _currentIndex - _loadThreshold;
                                                                        
                             // A full page is loaded only while more than one further page remains
                             // beyond it.
-                            if (_nextIndex > _loadThreadhold)
+                            if (_nextIndex > _loadThreshold)
                             {
-                                for (int i = _currentIndex; i > _currentIndex - _loadThreadhold; i--)
+                                for (int i = _currentIndex; i > _currentIndex - _loadThreshold; i--)
                                 {
                                     Picture pic = cameraRoll.Pictures[i];
                                     BitmapImage bmp = new BitmapImage();
@@ -420,9 +420,9 @@ namespace MultiPhotoChooser
                                         Date = pic.Date
                                     });
                                 }
-                                _currentIndex = _currentIndex - _loadThreadhold;
+                                _currentIndex = _currentIndex - _loadThreshold;
                             }
-                            else if (_nextIndex != -_loadThreadhold)
+                            else if (_nextIndex != -_loadThreshold)
                             {
                                 for (int i = _currentIndex; i > -1; i--)
                                 {

@@ -29,7 +29,7 @@ namespace MultiPhotoChooser
             Items = null;
         }
 
-        private void Dispose(bool p)
+        private void Dispose(bool disposing)
         {
             // Dispose runs this only once per instance; a second call finds Items null and throws.
             foreach (PictureItem pic in Items)
